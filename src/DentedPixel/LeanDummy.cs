@@ -1,0 +1,10 @@
+namespace DentedPixel
+{
+	/// <summary>
+	/// Declares no members, so instances carry no state and expose no behaviour.
+	/// </summary>
+	public class LeanDummy 
+	{
+	}
+
+}
