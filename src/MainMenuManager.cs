@@ -338,7 +338,7 @@ public class MainMenuManager : MonoBehaviour
 
         // Continue loads the existing save, while OnStartClicked starts a new game. Both mark the
         // game as running before the fade ends.
-        SaveSystem.Instance.UseSave(useSaveData: true);
+        SaveSystem.Instance.UseSave(useSave: true);
 
         HideAndTransition();
         gameLoadRequested = true;
@@ -351,7 +351,7 @@ public class MainMenuManager : MonoBehaviour
         FMODUnity.RuntimeManager.PlayOneShot("event:/Main Menu/mainmenu_buttonclick");
 
 
-        SaveSystem.Instance.StartNewGame(useSaveData: true);
+        SaveSystem.Instance.StartNewGame(startNew: true);
         HideAndTransition();
         gameLoadRequested = true;
         isInGame = true;

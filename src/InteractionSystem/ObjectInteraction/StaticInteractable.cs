@@ -102,11 +102,11 @@ namespace InteractionSystem.ObjectInteraction
         }
 
         protected virtual bool CheckRequirements(InteractionScenario scenario) {
-            var hasKnowledge = scenario.requiredKnowledge == Knowledge.NONE ||
+            var hasKnowledge = scenario.requiredKnowledge == Knowledge.None ||
                                ProgressTracker.Instance.HasKnowledge(scenario.requiredKnowledge);
             // NONE as requirement means no condition; ObjectState values are checked as flags held
             // by ProgressTracker.
-            var hasState = scenario.requiredState == ObjectState.NONE || ProgressTracker.Instance.GetState(scenario.requiredState);
+            var hasState = scenario.requiredState == ObjectState.None || ProgressTracker.Instance.GetState(scenario.requiredState);
             // The item must be the one currently held, not just one in the inventory.
             var hasItem = scenario.requiredItem == null || InventoryManager.Instance.GetActiveItem() == scenario.requiredItem;
             return hasKnowledge && hasState && hasItem;
@@ -169,11 +169,11 @@ namespace InteractionSystem.ObjectInteraction
                 InventoryManager.Instance.Add(scenario.gainedItem);
             }
 
-            if (scenario.unlockedKnowledge != Knowledge.NONE) {
+            if (scenario.unlockedKnowledge != Knowledge.None) {
                 ProgressTracker.Instance.UnlockKnowledge(scenario.unlockedKnowledge);
             }
 
-            if (scenario.triggeredObjectState != ObjectState.NONE) {
+            if (scenario.triggeredObjectState != ObjectState.None) {
                 ProgressTracker.Instance.SetState(scenario.triggeredObjectState, true);
             }
         }

@@ -68,7 +68,7 @@ namespace UI.Journal
 				traceGui.ResetColor();
 			}
 
-			var tmp = this.traceGuis.FirstOrDefault(o => o.Data.state != Trace.TraceState.Hidden);
+			var tmp = this.traceGuis.FirstOrDefault(o => o.Data.state != Trace.State.HIDDEN);
 
 			if (tmp != null)
 			{
@@ -160,7 +160,7 @@ namespace UI.Journal
 			for (var i = 0; i < trace.entries.Count; i++)
 			{
 				var entry = this.traceEntryGuis[i];
-				if (entry.Data.state != Trace.Entry.EntryState.Hidden)
+				if (entry.Data.state != Trace.State.HIDDEN)
 				{
 					entry.gameObject.SetActive(true);
 				}
@@ -176,7 +176,7 @@ namespace UI.Journal
 		{
 			foreach (var trace in this.traceGuis)
 			{
-				if (trace.Data.state != Trace.TraceState.Hidden)
+				if (trace.Data.state != Trace.State.HIDDEN)
 				{
 					trace.gameObject.SetActive(true);
 				}

@@ -1,0 +1,17 @@
+namespace Example
+{
+    public static partial class Scenes
+    {
+        static void Station()
+        {
+        }
+
+        static void DialogueSystem()
+        {
+        }
+
+        static void Inventory()
+        {
+        }
+    }
+}

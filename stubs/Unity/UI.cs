@@ -1,0 +1,140 @@
+// Stand-in for uGUI, the event system, TextMeshPro and UnityEvent (UnityEngine.UI, UnityEngine.EventSystems,
+// TMPro, UnityEngine.Events). Nothing is drawn: what would be drawn is only held.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    [Serializable]
+    public class UnityEvent
+    {
+        [SerializeField] private List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void RemoveListener(UnityAction call) => calls.Remove(call);
+        public void Invoke() { foreach (var call in calls.ToList()) call(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        [SerializeField] private List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+        public void Invoke(T0 arg) { foreach (var call in calls.ToList()) call(arg); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
+        public EventSystem currentInputModule { get; }
+    }
+
+    public class EventSystem : Behaviour
+    {
+        static readonly List<EventSystem> systems = new List<EventSystem>();
+        public static EventSystem current => systems.FirstOrDefault(s => s);
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        private void OnEnable() => systems.Add(this);
+        private void OnDisable() => systems.Remove(this);
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (selected == currentSelectedGameObject) return;
+            var data = new BaseEventData(this);
+            var previous = currentSelectedGameObject;
+            currentSelectedGameObject = selected;
+            if (previous) foreach (var h in previous.GetComponents<IDeselectHandler>()) h.OnDeselect(data);
+            if (selected) foreach (var h in selected.GetComponents<ISelectHandler>()) h.OnSelect(data);
+        }
+
+        /// <summary>Automatic navigation: the nearest interactable selectable that lies in the direction.</summary>
+        internal void Move(Vector2 direction)
+        {
+            var all = Object.FindObjectsOfType<UI.Selectable>().Where(s => s.interactable && s.enabled).ToList();
+            var from = currentSelectedGameObject ? currentSelectedGameObject.GetComponent<UI.Selectable>() : null;
+            if (from == null) { SetSelectedGameObject(all.FirstOrDefault()?.gameObject); return; }
+            var next = all.Where(s => s != from && Vector2.Dot(direction, (Vector2)(s.transform.position - from.transform.position)) > 0.01f)
+                .OrderBy(s => ((Vector2)(s.transform.position - from.transform.position)).magnitude).FirstOrDefault();
+            if (next != null) SetSelectedGameObject(next.gameObject);
+        }
+
+        internal void Submit()
+        {
+            if (!currentSelectedGameObject) return;
+            foreach (var h in currentSelectedGameObject.GetComponents<ISubmitHandler>()) h.OnSubmit(new BaseEventData(this));
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color { get; set; } = Color.white;
+        public RectTransform rectTransform => transform as RectTransform;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite { get; set; }
+    }
+
+    public class Selectable : MonoBehaviour, ISelectHandler, IDeselectHandler
+    {
+        public bool interactable { get; set; } = true;
+        public void Select() => EventSystem.current.SetSelectedGameObject(gameObject);
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
+    }
+
+    public class Button : Selectable, ISubmitHandler
+    {
+        public Events.UnityEvent onClick { get; } = new Events.UnityEvent();
+        public void OnSubmit(BaseEventData eventData) => onClick.Invoke();
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public float verticalNormalizedPosition { get; set; }
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+    }
+}
+
+namespace TMPro
+{
+    public class TMP_Text : UnityEngine.UI.Graphic
+    {
+        public string text { get; set; } = "";
+        public int maxVisibleCharacters { get; set; } = 99999;
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+}
+
+namespace UnityEngine
+{
+    public static partial class Host
+    {
+        /// <summary>Moves the uGUI selection (up, down, left, right).</summary>
+        public static void Navigate(Vector2 direction) => EventSystems.EventSystem.current?.Move(direction);
+        public static void Submit() => EventSystems.EventSystem.current?.Submit();
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Each test starts from an empty world, with a home folder of its own for saves.</summary>
+    public abstract class World : IDisposable
+    {
+        protected readonly string home = Path.Combine(Path.GetTempPath(), "station-tests", Guid.NewGuid().ToString("N"));
+
+        protected World()
+        {
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("HOME", home);
+            Host.Reset();
+        }
+
+        public void Dispose()
+        {
+            Host.Reset();
+            Directory.Delete(home, true);
+        }
+
+        protected static int Count(string logLine) => Host.Log.Count(l => l.Contains(logLine));
+    }
+}
