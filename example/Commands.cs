@@ -83,9 +83,7 @@ namespace Example
                 Host.MenuNavigate(d);
                 return;
             }
-            var v = d == NavigationMoveEvent.Direction.Up ? new Vector2(0, 1) : d == NavigationMoveEvent.Direction.Down ? new Vector2(0, -1)
-                : d == NavigationMoveEvent.Direction.Left ? new Vector2(-1, 0) : new Vector2(1, 0);
-            Host.Navigate(v);
+            Host.Navigate(d == NavigationMoveEvent.Direction.Up || d == NavigationMoveEvent.Direction.Left ? -1 : 1);
         }
 
         /// <summary>The shown menu screen with its elements, then every shown text with its visible characters.</summary>

@@ -37,6 +37,14 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => builders[name] = build;
 
+        /// <summary>A prefab: a template object that takes no part in the frame loop; Instantiate copies it.</summary>
+        public static GameObject Prefab(string name, bool ui = true)
+        {
+            var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+            go.isTemplate = true;
+            return go;
+        }
+
         /// <summary>Loads a registered scene at once, as the first scene of a player is.</summary>
         public static void LoadScene(string name)
         {

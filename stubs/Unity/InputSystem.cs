@@ -34,20 +34,26 @@ namespace UnityEngine.InputSystem
             inProgress = false;
         }
 
-        internal void Press(object value)
+        internal void Press(object value, Action<CallbackContext> player)
         {
             if (type != InputActionType.PassThrough && !inProgress)
             {
                 inProgress = true;
-                started?.Invoke(new CallbackContext(this, InputActionPhase.Started, value));
+                Raise(started, new CallbackContext(this, InputActionPhase.Started, value), player);
             }
-            performed?.Invoke(new CallbackContext(this, InputActionPhase.Performed, value));
+            Raise(performed, new CallbackContext(this, InputActionPhase.Performed, value), player);
         }
 
-        internal void Release()
+        internal void Release(Action<CallbackContext> player)
         {
             inProgress = false;
-            canceled?.Invoke(new CallbackContext(this, InputActionPhase.Canceled, null));
+            Raise(canceled, new CallbackContext(this, InputActionPhase.Canceled, null), player);
+        }
+
+        static void Raise(Action<CallbackContext> handlers, CallbackContext context, Action<CallbackContext> player)
+        {
+            handlers?.Invoke(context);
+            player?.Invoke(context);
         }
 
         public struct CallbackContext
@@ -110,6 +116,9 @@ namespace UnityEngine.InputSystem
         public InputActionAsset actions;
         public string defaultActionMap;
         public InputActionMap currentActionMap { get; private set; }
+        /// <summary>Every phase of every action of this player, as its Unity events would receive them.</summary>
+        public event Action<InputAction.CallbackContext> onActionTriggered;
+        internal void Trigger(InputAction.CallbackContext context) => onActionTriggered?.Invoke(context);
 
         private void OnEnable()
         {
@@ -142,26 +151,26 @@ namespace UnityEngine
 
     public static partial class Host
     {
-        static InputAction FindAction(string actionName) =>
-            Object.FindObjectsOfType<PlayerInput>().Select(p => p.currentActionMap?.FindAction(actionName)).FirstOrDefault(a => a != null && a.enabled);
+        static (PlayerInput player, InputAction action) FindAction(string actionName) =>
+            Object.FindObjectsOfType<PlayerInput>().Select(p => (p, p.currentActionMap?.FindAction(actionName))).FirstOrDefault(a => a.Item2 != null && a.Item2.enabled);
 
         /// <summary>Presses an action of the current map with its value (Vector2, axis or button); says why not where it can't.</summary>
         public static string PressAction(string actionName, params float[] values)
         {
-            var action = FindAction(actionName);
+            var (player, action) = FindAction(actionName);
             if (action == null) return $"{actionName} is not an action of the current map";
             object value = action.expectedControlType == "Vector2"
                 ? new Vector2(values.ElementAtOrDefault(0), values.ElementAtOrDefault(1))
                 : values.Length > 0 ? values[0] : 1f;
-            action.Press(value);
+            action.Press(value, player.Trigger);
             return null;
         }
 
         public static string ReleaseAction(string actionName)
         {
-            var action = FindAction(actionName);
+            var (player, action) = FindAction(actionName);
             if (action == null) return $"{actionName} is not an action of the current map";
-            action.Release();
+            action.Release(player.Trigger);
             return null;
         }
     }

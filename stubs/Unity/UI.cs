@@ -61,15 +61,14 @@ namespace UnityEngine.EventSystems
             if (selected) foreach (var h in selected.GetComponents<ISelectHandler>()) h.OnSelect(data);
         }
 
-        /// <summary>Automatic navigation: the nearest interactable selectable that lies in the direction.</summary>
-        internal void Move(Vector2 direction)
+        /// <summary>Navigation in hierarchy order, as a layout group lays them out: down and right go to
+        /// the next interactable selectable, up and left to the one before.</summary>
+        internal void Move(int step)
         {
             var all = Object.FindObjectsOfType<UI.Selectable>().Where(s => s.interactable && s.enabled).ToList();
-            var from = currentSelectedGameObject ? currentSelectedGameObject.GetComponent<UI.Selectable>() : null;
-            if (from == null) { SetSelectedGameObject(all.FirstOrDefault()?.gameObject); return; }
-            var next = all.Where(s => s != from && Vector2.Dot(direction, (Vector2)(s.transform.position - from.transform.position)) > 0.01f)
-                .OrderBy(s => ((Vector2)(s.transform.position - from.transform.position)).magnitude).FirstOrDefault();
-            if (next != null) SetSelectedGameObject(next.gameObject);
+            var from = currentSelectedGameObject ? all.FindIndex(s => s.gameObject == currentSelectedGameObject) : -1;
+            var next = from < 0 ? 0 : from + step;
+            if (next >= 0 && next < all.Count) SetSelectedGameObject(all[next].gameObject);
         }
 
         internal void Submit()
@@ -133,8 +132,8 @@ namespace UnityEngine
 {
     public static partial class Host
     {
-        /// <summary>Moves the uGUI selection (up, down, left, right).</summary>
-        public static void Navigate(Vector2 direction) => EventSystems.EventSystem.current?.Move(direction);
+        /// <summary>Moves the uGUI selection: 1 for down or right, -1 for up or left.</summary>
+        public static void Navigate(int step) => EventSystems.EventSystem.current?.Move(step);
         public static void Submit() => EventSystems.EventSystem.current?.Submit();
     }
 }
