@@ -27,5 +27,10 @@ namespace Tests
         }
 
         protected static int Count(string logLine) => Host.Log.Count(l => l.Contains(logLine));
+
+        /// <summary>Runs example commands, one a line, and returns what the last one printed.</summary>
+        protected static string Run(params string[] commands) => commands.Select(Example.Commands.Run).ToList().LastOrDefault();
+
+        protected string SavePath => Path.Combine(home, ".config", "unity3d", "SpaceStation", "saveData.json");
     }
 }
