@@ -31,6 +31,15 @@ namespace Tests
         /// <summary>Runs example commands, one a line, and returns what the last one printed.</summary>
         protected static string Run(params string[] commands) => commands.Select(Example.Commands.Run).ToList().LastOrDefault();
 
+        /// <summary>From the start through the menu into the station.</summary>
+        protected static void StartGame()
+        {
+            Example.Commands.Start();
+            Run("click ButtonStart", "click ButtonStartGame", "wait 1");
+        }
+
+        protected static string InputMap => UnityEngine.Object.FindObjectOfType<UnityEngine.InputSystem.PlayerInput>().currentActionMap.name;
+
         protected string SavePath => Path.Combine(home, ".config", "unity3d", "SpaceStation", "saveData.json");
     }
 }
