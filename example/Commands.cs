@@ -57,11 +57,13 @@ namespace Example
                         Host.Frame();
                         return "";
                     case "axis":
-                        Host.SetAxis(words[1], Number(words[2]));
+                        Host.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), Number(words[words.Length - 1]));
                         return "";
                     case "where":
-                        var found = GameObject.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == words[1]);
-                        return found == null ? $"no object {words[1]}" : $"{found.name} at {found.position}";
+                        var name = string.Join(" ", words.Skip(1));
+                        var found = GameObject.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name);
+                        var camera = found?.GetComponent<Camera>();
+                        return found == null ? $"no object {name}" : $"{found.name} at {found.position}, facing {found.eulerAngles}{(camera ? $", size {camera.orthographicSize:0.00}" : "")}";
                     case "quit":
                         Host.Quit();
                         return "";
