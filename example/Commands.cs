@@ -28,6 +28,8 @@ namespace Example
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+        /// <summary>Runs one command. What a player presses is followed by one frame, as a hand is never
+        /// faster than that.</summary>
         public static string Run(string line)
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -41,21 +43,6 @@ namespace Example
                         return "";
                     case "show":
                         return Show();
-                    case "click":
-                        return Host.Click(words[1]) ?? "";
-                    case "nav":
-                        Navigate(words[1]);
-                        return "";
-                    case "submit":
-                        if (Host.ShownScreen() != null) Host.MenuSubmit();
-                        else Host.Submit();
-                        return "";
-                    case "release":
-                        return Host.ReleaseAction(words[1]) ?? "";
-                    case "key":
-                        Host.PressKey(words[1]);
-                        Host.Frame();
-                        return "";
                     case "axis":
                         Host.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), Number(words[words.Length - 1]));
                         return "";
@@ -67,13 +54,37 @@ namespace Example
                     case "quit":
                         Host.Quit();
                         return "";
-                    default:
-                        return Host.PressAction(words[0], words.Skip(1).Select(Number).ToArray()) ?? "";
                 }
+                var output = Press(words);
+                if (!Host.QuitRequested) Host.Frame();
+                return output ?? "";
             }
-            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
             {
                 return "usage: wait S | show | click <Name> | nav up|down|left|right | submit | <Action> [x [y]] | release <Action> | key <KeyCode> | axis <Name> <value> | where <Name> | quit";
+            }
+        }
+
+        static string Press(string[] words)
+        {
+            switch (words[0])
+            {
+                case "click":
+                    return Host.Click(words[1]);
+                case "nav":
+                    Navigate(words[1]);
+                    return null;
+                case "submit":
+                    if (Host.ShownScreen() != null) Host.MenuSubmit();
+                    else Host.Submit();
+                    return null;
+                case "release":
+                    return Host.ReleaseAction(words[1]);
+                case "key":
+                    Host.PressKey(words[1]);
+                    return null;
+                default:
+                    return Host.PressAction(words[0], words.Skip(1).Select(Number).ToArray());
             }
         }
 
@@ -119,7 +130,7 @@ namespace Example
 
         static string Visible(TMP_Text text)
         {
-            var plain = Regex.Replace(text.text ?? "", "<[^>]*>", "");
+            var plain = Regex.Replace(text.text ?? "", "</?(b|i|u|s|color|size|mark|alpha|font|link|style)(=[^>]*)?>", "");
             return plain.Length > text.maxVisibleCharacters ? plain.Substring(0, text.maxVisibleCharacters) : plain;
         }
 

@@ -155,14 +155,16 @@ namespace Example
         {
             var go = Make(name, null, position);
             go.Add<BoxCollider>();
-            return go.Add<T>();
+            var interactable = go.Add<T>();
+            go.GetComponent<Outline>().enabled = false;
+            return interactable;
         }
 
         static List<InteractionScenario> Scenarios(params InteractionScenario[] scenarios) => new List<InteractionScenario>(scenarios);
 
         static void Interactables()
         {
-            Interactable<StaticInteractable>("StorageBox", new Vector3(5, 0.5f, 0)).Set("tryOtherScenarios", true)
+            Interactable<StaticInteractable>("StorageBox", new Vector3(5, 0.5f, 0)).Set("tryOtherScenarios", true).Set("basicInteractionTooltip", "Read label")
                 .Set("useScenarios", Scenarios(new InteractionScenario
                 {
                     requiredItem = ItemAsset("Locker Key"), consumesItem = true, gainedItem = ItemAsset("Replacement Part"),
@@ -178,14 +180,14 @@ namespace Example
                     oneTime = true, gainedItem = ItemAsset("Sedative"), positiveText = "Behind the box lies a sedative."
                 }));
 
-            Interactable<DoorInteractable>("Door", new Vector3(-5, 1, 0)).Set("isLocked", true)
+            Interactable<DoorInteractable>("Door", new Vector3(-5, 1, 0)).Set("isLocked", true).Set("basicInteractionTooltip", "Open")
                 .Set("basicScenarios", Scenarios(new InteractionScenario { positiveText = "The door slides open." }))
                 .Set("inspectScenarios", Scenarios(new InteractionScenario { positiveText = "A heavy door with a keypad." }));
 
             var exit = new InteractionScenario { positiveText = "You leave the station." };
             exit.onPositiveInteraction = new UnityEngine.Events.UnityEvent();
             exit.onPositiveInteraction.AddListener(ExitGame.ExitTheGame);
-            Interactable<StaticInteractable>("EscapePod", new Vector3(0, 1, -20)).Set("basicScenarios", Scenarios(exit));
+            Interactable<StaticInteractable>("EscapePod", new Vector3(0, 1, -20)).Set("basicInteractionTooltip", "Launch").Set("basicScenarios", Scenarios(exit));
         }
 
         static NPCDefinition Npc(string name, Vector3 position, string story, params SerializeItemEntry[] neededItems)
@@ -242,7 +244,7 @@ namespace Example
             var scan = scanner.gameObject.Add<TriggerScanAnim>();
             var scenario = new InteractionScenario { positiveText = "The scanner starts.", onPositiveInteraction = new UnityEngine.Events.UnityEvent() };
             scenario.onPositiveInteraction.AddListener(scan.InteractWithScanner);
-            scanner.Set("basicScenarios", Scenarios(scenario));
+            scanner.Set("basicInteractionTooltip", "Scan").Set("basicScenarios", Scenarios(scenario));
 
             var panel = Make("FoldingPanel", null, new Vector3(-8, 1, 8));
             panel.Add<Animator>();

@@ -32,7 +32,7 @@ namespace Tests
             Assert.Equal(0f, Player.position.x, 3);
 
             Run("Move 0.575 0", "wait 1");
-            Assert.Equal(3f, Player.position.x, 1);
+            Assert.InRange(Player.position.x, 2.95f, 3.1f);
         }
 
         [Fact]

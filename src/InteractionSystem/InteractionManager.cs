@@ -44,6 +44,11 @@ namespace InteractionSystem {
             interactionGUIHandler = GetComponent<GUI.InteractionGUIHandler>();
         }
 
+        private void Start() {
+            // The GUI starts disabled; interaction is released after the usual delay.
+            EnableInteraction();
+        }
+
         private float Timer = 0;
         private void Update() {
             // The timer runs up to zero then steps back by HookInterval, so the lookup runs about

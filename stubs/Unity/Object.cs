@@ -352,11 +352,18 @@ namespace UnityEngine
         static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             var fields = from is Object && from.GetType().Assembly == typeof(Object).Assembly
-                ? from.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(f => !typeof(Delegate).IsAssignableFrom(f.FieldType) && f.DeclaringType != typeof(Object) && f.DeclaringType != typeof(Component) && f.DeclaringType != typeof(Behaviour))
+                ? AllFields(from.GetType()).Where(f => !typeof(Delegate).IsAssignableFrom(f.FieldType))
                 : SerializedFields(from.GetType());
             foreach (var f in fields)
                 f.SetValue(to, CopyValue(f.GetValue(from), map));
+        }
+
+        /// <summary>The state of an engine component: every field below Behaviour.</summary>
+        static IEnumerable<FieldInfo> AllFields(Type type)
+        {
+            for (var t = type; t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map)

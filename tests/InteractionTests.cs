@@ -1,0 +1,153 @@
+using Example;
+using InteractionSystem.GUI;
+using InventorySystem;
+using Progress;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class InteractionTests : World
+    {
+        static Transform Find(string name) => System.Array.Find(GameObject.FindObjectsOfType<Transform>(), t => t.name == name);
+        static Item ItemAsset(string name) => Resources.Load<Item>("Items/" + name);
+        static OptionsModal Options => Object.FindObjectOfType<OptionsModal>();
+
+        /// <summary>Into the station, then the player set down next to an object and the interaction delay waited out.</summary>
+        static void StandBeside(string name, Vector3 offset)
+        {
+            StartGame();
+            Find("Player").position = Find(name).position + offset;
+            Run("wait 1");
+        }
+
+        [Fact]
+        public void WalkingNearShowsTheHintAndOutlinesUntilWalkingAway()
+        {
+            StartGame();
+            Run("wait 0.5", "Move 1 0", "wait 0.6", "Move 0 0", "wait 0.1");
+
+            var hint = Object.FindObjectOfType<HintModal>();
+            var outline = Find("StorageBox").GetComponent<Outline>();
+            Assert.NotNull(hint);
+            Assert.True(outline.enabled);
+            Assert.Equal(new Color(0.86f, 0.15f, 0.15f).r, outline.OutlineColor.r);
+            Assert.Equal(Camera.main.WorldToScreenPoint(Find("StorageBox").position), hint.transform.position);
+
+            Run("Move -1 0", "wait 0.5", "Move 0 0", "wait 0.1");
+            Assert.Null(Object.FindObjectOfType<HintModal>());
+            Assert.False(outline.enabled);
+        }
+
+        [Fact]
+        public void InteractOpensTheOptionsWithTheButtonsThatHaveScenarios()
+        {
+            StandBeside("Door", new Vector3(1.2f, 0, 0));
+            Run("Interact");
+
+            Assert.Equal("PlayerInteracting", InputMap);
+            var shown = Run("show");
+            Assert.Contains("Text: Open", shown);
+            Assert.Contains("Text: Inspect", shown);
+            Assert.Contains("Text: Close", shown);
+            Assert.DoesNotContain("Text: Use", shown);
+            var background = Options.transform.Find("Background").GetComponent<Image>();
+            Assert.Equal("BgLeftTopRightOpen", background.sprite.name);
+            Assert.Equal(270f, background.transform.eulerAngles.z, 1);
+        }
+
+        [Fact]
+        public void UseWithTheHeldItemGivesTheRewardsAndConsumesIt()
+        {
+            StandBeside("StorageBox", new Vector3(-1.2f, 0.5f, 0));
+            InventoryManager.Instance.Add(ItemAsset("Locker Key"));
+            Run("Interact");
+            Assert.Contains("Text: Use Locker Key", Run("show"));
+            Assert.Equal("BgAllOpen", Options.transform.Find("Background").GetComponent<Image>().sprite.name);
+
+            Run("UseItem", "wait 3");
+
+            Assert.DoesNotContain(ItemAsset("Locker Key"), InventoryManager.Instance.Items);
+            Assert.Contains(ItemAsset("Replacement Part"), InventoryManager.Instance.Items);
+            Assert.True(ProgressTracker.Instance.GetState(ObjectState.FixedStorageBox));
+            Assert.Contains("NotificationText: The key fits. Inside lies a replacement part.", Run("show"));
+            Assert.Equal("Player", InputMap);
+        }
+
+        [Fact]
+        public void UnavailableUseShakesItsButtonAndGivesTheNegativeText()
+        {
+            StandBeside("StorageBox", new Vector3(-1.2f, 0.5f, 0));
+            Run("Interact", "UseItem", "wait 0.05");
+
+            var left = Options.transform.Find("Left");
+            Assert.NotEqual(-100f, left.localPosition.x);
+            Assert.Contains("InteractionRejected: Not possible right now.", Run("show"));
+            Run("wait 3");
+            Assert.Contains("NotificationText: It is locked. A key would help.", Run("show"));
+            Assert.Equal(-100f, left.localPosition.x, 2);
+        }
+
+        [Fact]
+        public void OneTimeInspectGivesItsItemOnceAndItsButtonGoes()
+        {
+            StandBeside("StorageBox", new Vector3(-1.2f, 0.5f, 0));
+            Run("Interact", "Inspect", "wait 1.5");
+            Assert.Contains(ItemAsset("Sedative"), InventoryManager.Instance.Items);
+
+            Run("Interact");
+            Assert.DoesNotContain("Text: Inspect", Run("show"));
+        }
+
+        [Fact]
+        public void BasicGivesKnowledgeAndCloseClosesUntilTheDelayPasses()
+        {
+            StandBeside("StorageBox", new Vector3(-1.2f, 0.5f, 0));
+            Run("Interact", "BasicInteraction", "wait 1.5");
+            Assert.True(ProgressTracker.Instance.HasKnowledge(Knowledge.BrokenDriveCorePart));
+
+            Run("Interact", "Close");
+            Assert.Equal("Player", InputMap);
+            Assert.Null(Options);
+            Run("Interact");
+            Assert.Null(Options);
+            Run("wait 1.1", "Interact");
+            Assert.NotNull(Options);
+        }
+
+        [Fact]
+        public void LockedDoorOpensOnBasicButNotOnInspect()
+        {
+            StandBeside("Door", new Vector3(1.2f, 0, 0));
+            var door = Find("Door").gameObject;
+            Run("Interact", "Inspect", "wait 1.5");
+            Assert.True(door != null);
+
+            Run("Interact", "BasicInteraction", "wait 0.1");
+            Assert.True(door == null);
+        }
+
+        [Fact]
+        public void UnlockedDoorOpensOnInspect()
+        {
+            StandBeside("Door", new Vector3(1.2f, 0, 0));
+            var door = Find("Door").gameObject;
+            door.GetComponent<InteractionSystem.ObjectInteraction.DoorInteractable>().Set("isLocked", false);
+
+            Run("Interact", "Inspect", "wait 0.1");
+            Assert.True(door == null);
+        }
+
+        [Fact]
+        public void InteractAtAnNpcSkipsTheMenuAndStartsItsDialogue()
+        {
+            StandBeside("Scientist", new Vector3(0, 0, -1.2f));
+            Run("Interact");
+
+            Assert.Null(Options);
+            Assert.True(DialogueManager.GetInstance().isDialoguePlaying);
+            Assert.Equal("PlayerTalking", InputMap);
+        }
+    }
+}
