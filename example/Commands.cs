@@ -118,9 +118,10 @@ namespace Example
             var selected = EventSystem.current?.currentSelectedGameObject;
             foreach (var text in GameObject.FindObjectsOfType<TMP_Text>())
             {
-                var visible = Visible(text);
+                var visible = Visible(text).TrimEnd();
                 if (visible.Length == 0) continue;
                 var alpha = Alpha(text.transform);
+                if (alpha == 0) continue;
                 output.AppendLine($"{text.name}: {visible}{(alpha < 1 ? $" (alpha {alpha:0.00})" : "")}{(selected != null && text.transform.IsChildOf(selected.transform) ? " [selected]" : "")}");
             }
             return output.ToString().TrimEnd();

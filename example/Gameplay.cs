@@ -326,11 +326,10 @@ namespace Example
             var choices = new GameObject[6];
             for (int i = 0; i < choices.Length; i++)
             {
-                choices[i] = Make("Choice" + i, choiceBox.transform, new Vector3(0, -40 * i), true);
+                choices[i] = Text("Choice" + i, choiceBox.transform, "", new Vector3(0, -40 * i)).gameObject;
                 choices[i].Add<Button>();
                 choices[i].Add<DialogueChoiceButton>();
                 choices[i].Add<KeepDialogueSelection>();
-                Text("ChoiceText", choices[i].transform);
             }
             var manager = panel.Add<DialogueManager>()
                 .Set("loadGlobalsJSON", Resources.Load<TextAsset>("Dialogue/globals")).Set("dialogueScrollView", scrollView)

@@ -13,12 +13,12 @@ public class DialogueChoiceButton : MonoBehaviour, ISelectHandler, IDeselectHand
 
     public void Select()
     {
-        GetComponentInChildren<TextMeshProUGUI>().color = selectedColor;
+        GetComponentInChildren<TextMeshProUGUI>(true).color = selectedColor;
     }
 
     public void Deselect()
     {
-        GetComponentInChildren<TextMeshProUGUI>().color = deselectedColor;
+        GetComponentInChildren<TextMeshProUGUI>(true).color = deselectedColor;
     }
 
     public void OnSelect(BaseEventData eventData) => Select();

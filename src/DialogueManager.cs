@@ -352,14 +352,14 @@ public class DialogueManager : MonoBehaviour
         // check for mistakes in excess choices 
         if (currentChoices.Count > choices.Length)
         {
-            // Only logged. The loop below still indexes past the array if Ink gives more choices
-            // than there are buttons.
+            // Only logged. The loop below shows the first choices, one for each button.
             Debug.LogError("More choices were given than the UI can support. Number of choices given: " + currentChoices.Count);
         }
 
         int index = 0;
         foreach(Choice choice in currentChoices)
         {
+            if (index >= choices.Length) break;
             choices[index].gameObject.SetActive(true);
             choicesText[index].text = choice.text;
             index++;
@@ -427,11 +427,12 @@ public class DialogueManager : MonoBehaviour
         foreach (string tag in currentTags)
         {
             // Tags must be "key:value". A value containing ':' splits into more parts. A tag
-            // without ':' is logged, then index 1 throws.
+            // that isn't "key:value" is logged and skipped.
             string[] splitTag = tag.Split(':');
             if (splitTag.Length != 2)
             {
                 Debug.LogError("Tag could not be appropriately parsed: " + tag);
+                continue;
             }
             string tagKey = splitTag[0].Trim();
             string tagValue = splitTag[1].Trim();

@@ -10,17 +10,8 @@ namespace Tests
 {
     public class InteractionTests : World
     {
-        static Transform Find(string name) => System.Array.Find(GameObject.FindObjectsOfType<Transform>(), t => t.name == name);
         static Item ItemAsset(string name) => Resources.Load<Item>("Items/" + name);
         static OptionsModal Options => Object.FindObjectOfType<OptionsModal>();
-
-        /// <summary>Into the station, then the player set down next to an object and the interaction delay waited out.</summary>
-        static void StandBeside(string name, Vector3 offset)
-        {
-            StartGame();
-            Find("Player").position = Find(name).position + offset;
-            Run("wait 1");
-        }
 
         [Fact]
         public void WalkingNearShowsTheHintAndOutlinesUntilWalkingAway()

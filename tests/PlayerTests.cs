@@ -5,7 +5,6 @@ namespace Tests
 {
     public class PlayerTests : World
     {
-        static Transform Find(string name) => System.Array.Find(GameObject.FindObjectsOfType<Transform>(), t => t.name == name);
         static Transform Player => Find("Player");
         static float Speed => Player.GetComponent<Animator>().GetFloat("Speed");
 

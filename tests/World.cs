@@ -38,6 +38,16 @@ namespace Tests
             Run("click ButtonStart", "click ButtonStartGame", "wait 1");
         }
 
+        protected static Transform Find(string name) => System.Array.Find(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == name);
+
+        /// <summary>Into the station, then the player set down next to an object and the interaction delay waited out.</summary>
+        protected static void StandBeside(string name, Vector3 offset)
+        {
+            StartGame();
+            Find("Player").position = Find(name).position + offset;
+            Run("wait 1");
+        }
+
         protected static string InputMap => UnityEngine.Object.FindObjectOfType<UnityEngine.InputSystem.PlayerInput>().currentActionMap.name;
 
         protected string SavePath => Path.Combine(home, ".config", "unity3d", "SpaceStation", "saveData.json");

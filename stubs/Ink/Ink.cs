@@ -18,7 +18,7 @@ namespace Ink.Runtime
   create: function (json) { return new inkjs.Story(json); },
   choices: function (s) { return s.currentChoices.map(function (c) { return c.text; }); },
   names: function (s) { return Array.from(s.variablesState._globalVariables.keys()); },
-  get: function (s, n) { return s.variablesState.$(n); },
+  get: function (s, n) { var v = s.variablesState.GetVariableWithName(n); return v === null ? null : [v.valueType, v.valueObject]; },
   set: function (s, n, v) { s.variablesState.$(n, v); },
   observe: function (s, cb) { s.variablesState.ObserveVariableChange(function (n, v) { cb(n, v); }); },
   text: function (o) { return o === null || o === undefined ? 'null' : o.toString(); }
@@ -75,7 +75,13 @@ namespace Ink.Runtime
 
         public object this[string variableName]
         {
-            get => InkJs.Call("get", story, variableName).ToObject();
+            get
+            {
+                var typed = InkJs.Call("get", story, variableName);
+                if (typed.IsNull()) return null;
+                var value = typed.AsArray()[1].ToObject();
+                return typed.AsArray()[0].AsNumber() == 0 ? Convert.ToInt32(value) : value;
+            }
             set => InkJs.Call("set", story, variableName, JsValue.FromObject(InkJs.Engine, value));
         }
 

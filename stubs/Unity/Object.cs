@@ -120,7 +120,7 @@ namespace UnityEngine
             GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            transform.Descendants(true).Where(t => includeInactive || t.gameObject.activeInHierarchy)
+            transform.Descendants(true).Where(t => includeInactive || t == transform || t.gameObject.activeInHierarchy)
                 .SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
 
         public void SendMessage(string methodName)
