@@ -358,6 +358,11 @@ namespace Example
             held.Add<ActiveItem>().Set("imageIcon", Picture("HeldItemIcon", held.transform));
 
             Make("Inventory").Add<InventoryManager>().Set("inventoryUI", ui);
+            foreach (var item in InventoryCatalog.AllItems)
+            {
+                item.icon = item.icon ?? new Sprite { name = item.itemName };
+                Make(item.itemName + " Controller").Add<ItemController>().Set("item", item);
+            }
             Make("InventoryDebugger").Add<InventoryDebugger>().Set("itemForPlayer", ItemAsset("Sedative"));
         }
     }

@@ -8,6 +8,7 @@ namespace InventorySystem.UI
 	public class ActiveItem : MonoBehaviour
 	{
 		[SerializeField] Image imageIcon;
+		private Item heldItem;
 		// Start is called before the first frame update
 		void Start()
 		{
@@ -24,6 +25,10 @@ namespace InventorySystem.UI
 		public void UpdateActiveItem(Item item)
 		{
 			this.gameObject.SetActive(true);
+			// The held item is the selected one that its ItemController offers in a dialogue.
+			if (heldItem) heldItem.ItemWasSelected = false;
+			heldItem = item;
+			if (item) item.ItemWasSelected = true;
 			if (item)
 			{
 				if (this.imageIcon.sprite != item.icon)
