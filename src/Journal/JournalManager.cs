@@ -9,15 +9,27 @@ namespace Journal
     {
         [SerializeField] private GameObject prefab;
         private GameObject journal;
+        private GameObject characterView;
+        private GameObject tracesView;
         void Start()
         {
             GameEvents.Instance.OnOpenJournal += OpenJournal;
             GameEvents.Instance.OnCloseJournal += CloseJournal;
             // Using an item closes the journal silently and also resumes the timeloop.
             GameEvents.Instance.OnUseItem += Close;
+            GameEvents.Instance.OnCycleJournalTab += CycleTab;
             journal = Instantiate(prefab, transform);
             journal.SetActive(false);
-            
+            // Each view pulls the selection to its own rows, so only one of them is shown at a time.
+            characterView = journal.GetComponentInChildren<UI.Journal.CharacterView>(true).gameObject;
+            tracesView = journal.GetComponentInChildren<UI.Journal.TracesBodyGUI>(true).gameObject;
+            tracesView.SetActive(false);
+        }
+
+        void CycleTab(float direction)
+        {
+            characterView.SetActive(!characterView.activeSelf);
+            tracesView.SetActive(!tracesView.activeSelf);
         }
 
         void OpenJournal()
@@ -65,6 +77,7 @@ namespace Journal
             GameEvents.Instance.OnOpenJournal -= OpenJournal;
             GameEvents.Instance.OnCloseJournal -= CloseJournal;
             GameEvents.Instance.OnUseItem -= Close;
+            GameEvents.Instance.OnCycleJournalTab -= CycleTab;
         }
     
     }

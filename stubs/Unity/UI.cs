@@ -57,8 +57,18 @@ namespace UnityEngine.EventSystems
             var data = new BaseEventData(this);
             var previous = currentSelectedGameObject;
             currentSelectedGameObject = selected;
-            if (previous) foreach (var h in previous.GetComponents<IDeselectHandler>()) h.OnDeselect(data);
-            if (selected) foreach (var h in selected.GetComponents<ISelectHandler>()) h.OnSelect(data);
+            if (previous) Execute<IDeselectHandler>(previous, h => h.OnDeselect(data));
+            if (selected) Execute<ISelectHandler>(selected, h => h.OnSelect(data));
+        }
+
+        /// <summary>As ExecuteEvents: only to active and enabled handlers, each one's exception logged.</summary>
+        static void Execute<T>(GameObject target, Action<T> call)
+        {
+            foreach (var h in target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled))
+            {
+                try { call(h); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
 
         /// <summary>Navigation in hierarchy order, as a layout group lays them out: down and right go to
@@ -74,7 +84,7 @@ namespace UnityEngine.EventSystems
         internal void Submit()
         {
             if (!currentSelectedGameObject) return;
-            foreach (var h in currentSelectedGameObject.GetComponents<ISubmitHandler>()) h.OnSubmit(new BaseEventData(this));
+            Execute<ISubmitHandler>(currentSelectedGameObject, h => h.OnSubmit(new BaseEventData(this)));
         }
     }
 }

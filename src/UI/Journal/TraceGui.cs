@@ -22,7 +22,14 @@ namespace UI.Journal
         public void SetData(Trace trace)
         {
             Data = trace;
-            textObject.text = $"{trace.title} ({trace.state})";
+        }
+
+        /// <summary>
+        /// The state changes as entries become known or read, so the row shows it every frame.
+        /// </summary>
+        private void Update()
+        {
+            textObject.text = $"{Data.title} ({Data.state})";
         }
 
         public override void OnSelect(BaseEventData eventData)

@@ -133,7 +133,7 @@ namespace UI.Journal
 
 		void TraceEntryChanged(TraceEntryGui traceEntryGui)
 		{
-			return;
+			traceCollection.ReadEntry(traceEntryGui.Data);
 		}
 
 		/// <summary>
