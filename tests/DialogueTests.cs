@@ -171,6 +171,25 @@ namespace Tests
             Assert.True(ProgressTracker.Instance.GetState(ObjectState.EngineerReceivedParts));
         }
 
+        [Fact]
+        public void HandOverIsRefusedForAnotherItemOrBeforeItsStartTime()
+        {
+            StandBeside("Engineer", new Vector3(0, 0, -1.2f));
+            InventoryManager.Instance.Add(ItemAsset("Replacement Part"));
+            Run("Interact");
+            Next();
+            Next();
+            var needed = Find("Engineer").GetComponent<NPCDefinition>().neededItems[0];
+
+            Assert.False(DialogueIntegrate.AskNpcAboutItem(3));
+            Assert.Equal(0, Dialogue.currentStory.variablesState["currentItem"]);
+            needed.startTime = TimeloopManager.GetInstance().currentTime + 10;
+            Assert.False(DialogueIntegrate.AskNpcAboutItem(1));
+            needed.startTime = 0;
+            Assert.True(DialogueIntegrate.AskNpcAboutItem(1));
+            Assert.Equal(1, Dialogue.currentStory.variablesState["currentItem"]);
+        }
+
         static CanvasGroup InventoryCanvas() => Find("InventoryUI").GetComponent<CanvasGroup>();
 
         [Fact]
