@@ -108,6 +108,26 @@ namespace Tests
         }
 
         [Fact]
+        public void OnlyTheFirstScenarioCountsUnlessOthersMayBeTried()
+        {
+            StandBeside("StorageBox", new Vector3(-1.2f, 0.5f, 0));
+            var box = Find("StorageBox").GetComponent<InteractionSystem.ObjectInteraction.StaticInteractable>();
+            box.Set("tryOtherScenarios", false).Set("basicScenarios", new System.Collections.Generic.List<InteractionSystem.ObjectInteraction.InteractionScenario>
+            {
+                new InteractionSystem.ObjectInteraction.InteractionScenario { requiredKnowledge = Knowledge.MetTheDoctor, negativeText = "First refuses." },
+                new InteractionSystem.ObjectInteraction.InteractionScenario { unlockedKnowledge = Knowledge.AccessLevel1, positiveText = "Second holds." },
+            });
+            Run("Interact", "BasicInteraction", "wait 1.5");
+            Assert.Contains("NotificationText: First refuses.", Run("show"));
+            Assert.False(ProgressTracker.Instance.HasKnowledge(Knowledge.AccessLevel1));
+
+            box.Set("tryOtherScenarios", true);
+            Run("Interact", "BasicInteraction", "wait 1.5");
+            Assert.Contains("NotificationText: Second holds.", Run("show"));
+            Assert.True(ProgressTracker.Instance.HasKnowledge(Knowledge.AccessLevel1));
+        }
+
+        [Fact]
         public void LockedDoorOpensOnBasicButNotOnInspect()
         {
             StandBeside("Door", new Vector3(1.2f, 0, 0));

@@ -56,6 +56,16 @@ namespace Tests
         }
 
         [Fact]
+        public void QuitButtonEndsTheProgramAfterSaving()
+        {
+            Commands.Start();
+            Run("click ButtonQuit");
+
+            Assert.True(Host.QuitRequested);
+            Assert.True(File.Exists(SavePath));
+        }
+
+        [Fact]
         public void BrokenSaveIsLoggedAndStartsAsWithNone()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(SavePath));

@@ -94,6 +94,8 @@ namespace Tests
 
             Run("wait 1.1");
             Assert.Equal("Looping", InputMap);
+            GameEvents.Instance.FastForwardTimeloop();
+            Assert.Equal(1f, Time.timeScale);
             Run("wait 5.1");
             Assert.True(vfx.activeSelf);
             Assert.Equal(Vector3.zero, Camera.main.GetComponent<CameraControl>().cameraPlayerView.position - GameObject.FindObjectOfType<Boomer>().transform.position);
