@@ -163,7 +163,7 @@ namespace UnityEngine
         public float alpha { get; set; } = 1;
     }
 
-    public enum KeyCode { None, Space, Return, Escape, E, Q, F, Tab }
+    public enum KeyCode { None, Space, E }
 
     /// <summary>The old input class, fed by the host's key and axis commands.</summary>
     public static class Input

@@ -337,7 +337,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static float time => (float)timeAsDouble;
-        public static float realtimeSinceStartup => (float)realtimeAsDouble;
         public static int frameCount { get; internal set; }
 
         internal static void Reset()

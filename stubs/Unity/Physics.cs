@@ -39,17 +39,10 @@ namespace UnityEngine
         internal override Vector3 Extents => Vector3.Scale(size, transform.lossyScale) / 2;
     }
 
-    public class SphereCollider : Collider
-    {
-        public float radius { get; set; } = 0.5f;
-        internal override Vector3 Extents => Vector3.one * radius * Math.Abs(transform.lossyScale.x);
-    }
-
     public class Rigidbody : Component
     {
         public float mass { get; set; } = 1;
         public Vector3 velocity { get; set; }
-        public bool isKinematic { get; set; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -129,7 +122,7 @@ namespace UnityEngine
         /// <summary>One physics step: bodies move by their velocity, then triggers report enter and exit.</summary>
         internal static void Simulate(float step)
         {
-            foreach (var body in Object.FindObjectsOfType<Rigidbody>().Where(b => !b.isKinematic))
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>())
                 body.transform.position += body.velocity * step;
 
             var colliders = AllColliders().ToList();

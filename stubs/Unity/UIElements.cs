@@ -172,8 +172,6 @@ namespace UnityEngine.UIElements
         public string text { get; set; } = "";
     }
 
-    public class Label : TextElement { }
-
     public class Button : TextElement
     {
         public Button() { focusable = true; }
@@ -232,7 +230,6 @@ namespace UnityEngine.UIElements
             switch (x.Name.LocalName)
             {
                 case "Button": e = new Button { text = A("text") ?? "" }; break;
-                case "Label": e = new Label { text = A("text") ?? "" }; break;
                 case "Slider":
                     var s = new Slider { lowValue = float.Parse(A("low-value") ?? "0"), highValue = float.Parse(A("high-value") ?? "10") };
                     s.value = float.Parse(A("value") ?? "0");
