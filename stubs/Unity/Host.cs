@@ -336,7 +336,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static float time => (float)timeAsDouble;
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
