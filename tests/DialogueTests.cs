@@ -15,7 +15,6 @@ namespace Tests
     {
         static DialogueManager Dialogue => DialogueManager.GetInstance();
         static TextMeshProUGUI Line => Dialogue.Get<TextMeshProUGUI>("dialogueText");
-        static Item ItemAsset(string name) => Resources.Load<Item>("Items/" + name);
 
         static void Talk(string npc)
         {

@@ -10,7 +10,6 @@ namespace Tests
 {
     public class InteractionTests : World
     {
-        static Item ItemAsset(string name) => Resources.Load<Item>("Items/" + name);
         static OptionsModal Options => Object.FindObjectOfType<OptionsModal>();
 
         [Fact]

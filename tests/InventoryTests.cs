@@ -14,7 +14,6 @@ namespace Tests
 {
     public class InventoryTests : World
     {
-        static Item ItemAsset(string name) => Resources.Load<Item>("Items/" + name);
         static InventoryManager Inventory => InventoryManager.Instance;
         static CanvasGroup Window => Find("InventoryUI").GetComponent<CanvasGroup>();
         static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;

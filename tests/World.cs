@@ -38,6 +38,8 @@ namespace Tests
             Run("click ButtonStart", "click ButtonStartGame", "wait 1");
         }
 
+        protected static InventorySystem.Item ItemAsset(string name) => Resources.Load<InventorySystem.Item>("Items/" + name);
+
         protected static Transform Find(string name) => System.Array.Find(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == name);
 
         /// <summary>Into the station, then the player set down next to an object and the interaction delay waited out.</summary>
