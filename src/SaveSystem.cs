@@ -82,6 +82,8 @@ public class SaveSystem : MonoBehaviour
     //Saves to disc
     public void Save()
     {
+        // No game started or continued yet: the file on disk stays as it was.
+        if (Progress.ProgressTracker.Instance.Knowledges.Count == 0) { return; }
         #region Progress
         ProgressSerializable progress = ProgressSerializable.Export();
         saveData = new SaveData(progress);

@@ -49,6 +49,9 @@ namespace Tests
             Assert.True(File.Exists(SavePath));
 
             Commands.Start();
+            Run("click ButtonQuit");
+
+            Commands.Start();
             Assert.DoesNotContain("ButtonContinue (hidden)", Run("show"));
             Run("click ButtonContinue", "wait 1");
 
@@ -56,13 +59,13 @@ namespace Tests
         }
 
         [Fact]
-        public void QuitButtonEndsTheProgramAfterSaving()
+        public void QuitButtonEndsTheProgramWithoutSavingAnUnstartedGame()
         {
             Commands.Start();
-            Run("click ButtonQuit");
+            Run("wait 121", "click ButtonQuit");
 
             Assert.True(Host.QuitRequested);
-            Assert.True(File.Exists(SavePath));
+            Assert.False(File.Exists(SavePath));
         }
 
         [Fact]
