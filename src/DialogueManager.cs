@@ -515,12 +515,14 @@ public class DialogueManager : MonoBehaviour
             InventoryManager.Instance.Remove(activeItem);
         }
         InventoryManager.Instance.CloseInventory(true);
-        // Calling this twice without an unsubscribe in between would double the handlers.
         GetInstance().RestartReactingOnInteract();
     }
     
     public void RestartReactingOnInteract()
     {
+        GameEvents.Instance.OnInteract -= WaitForItemSelection;
+        GameEvents.Instance.OnInteract -= InteractWithNpc;
+        GameEvents.Instance.OnSkipDialogue -= SkipDialogue;
         GameEvents.Instance.OnInteract += InteractWithNpc;
         GameEvents.Instance.OnSkipDialogue += SkipDialogue;
     }

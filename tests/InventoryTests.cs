@@ -119,10 +119,10 @@ namespace Tests
         }
 
         [Fact]
-        public void KeyEHandsTheSelectedItemToTheNpcInAConversation()
+        public void KeyEHandsTheSelectedItemToTheNpcAndTheNextTalkGoesOnLineByLine()
         {
-            StandBeside("Engineer", new Vector3(0, 0, -1.2f));
-            Inventory.Add(ItemAsset("Replacement Part"));
+            StandBeside("Scientist", new Vector3(0, 0, -1.2f));
+            Inventory.Add(ItemAsset("Sedative"));
             Run("Interact", "wait 6", "SkipDialogue", "wait 6", "SkipDialogue", "wait 4");
             Assert.Equal(1f, Window.alpha);
 
@@ -132,8 +132,15 @@ namespace Tests
             Assert.Equal(1, Count("event:/Inventory/inventory_itemselect"));
             Assert.Equal(0f, Window.alpha);
             Run("SkipDialogue", "wait 3");
-            Assert.Contains("That's the one!", DialogueManager.GetInstance().Get<TextMeshProUGUI>("dialogueText").text);
-            Assert.True(ProgressTracker.Instance.GetState(ObjectState.EngineerReceivedParts));
+            Assert.Contains("That helps. Thank you.", Line());
+            Assert.True(ProgressTracker.Instance.GetState(ObjectState.ScientistTreated));
+
+            Run("SkipDialogue", "wait 3", "Interact", "wait 3");
+            Assert.Contains("Who... who is there?", Line());
+            Run("SkipDialogue", "wait 3");
+            Assert.Contains("I feel much better now.", Line());
         }
+
+        static string Line() => DialogueManager.GetInstance().Get<TextMeshProUGUI>("dialogueText").text;
     }
 }
