@@ -97,11 +97,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TracesShowWhenKnownAndGoFromNewToReadToUpdated()
+        public void TracesShowWhenKnownAndGoFromNewToReadToUpdatedToRead()
         {
             StartGame();
+            Run("OpenJournal", "CycleJournalTab 1", "wait 0.1", "nav down", "wait 0.1");
+            Assert.Equal(0, Count("[exception]"));
+            Run("CloseJournal");
             ProgressTracker.Instance.UnlockKnowledge(Knowledge.MetTheEngineer);
-            Run("OpenJournal", "CycleJournalTab 1", "wait 0.1");
+            Run("OpenJournal", "wait 0.1");
 
             var rows = Object.FindObjectsOfType<TraceGui>();
             Assert.Single(rows);
@@ -112,12 +115,16 @@ namespace Tests
             Run("nav down", "wait 0.1");
             Assert.Equal(Trace.State.READ, rows[0].Data.state);
             Assert.Equal("Broken Communication (READ)", Text("TraceTitle"));
-            Assert.Same(rows[0].gameObject, Selected);
+            Assert.NotNull(Selected.GetComponent<TraceEntryGui>());
 
             ProgressTracker.Instance.UnlockKnowledge(Knowledge.EngineerReceivedAllParts);
             Run("CloseJournal", "OpenJournal", "wait 0.1");
             Assert.Equal("Broken Communication (UPDATED)", Text("TraceTitle"));
+            Run("nav up", "wait 0.1");
             Assert.Equal(2, Object.FindObjectsOfType<TraceEntryGui>().Length);
+
+            Run("nav down", "nav down", "wait 0.1");
+            Assert.Equal("Broken Communication (READ)", Text("TraceTitle"));
         }
     }
 }

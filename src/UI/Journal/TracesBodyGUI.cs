@@ -50,7 +50,7 @@ namespace UI.Journal
 		}
 
 		/// <summary>
-		/// Keeps a trace row selected: with focus off the traces, colors reset and the first
+		/// Keeps a trace or entry row selected: with focus off both, colors reset and the first
 		/// non-hidden trace is selected, if any.
 		/// </summary>
 		private void Update()
@@ -58,7 +58,7 @@ namespace UI.Journal
 			var eventSystem = UnityEngine.EventSystems.EventSystem.current;
 			var selectedObject = eventSystem.currentSelectedGameObject;
 
-			if (selectedObject != null && selectedObject.GetComponent<TraceGui>() != null)
+			if (selectedObject != null && (selectedObject.GetComponent<TraceGui>() != null || selectedObject.GetComponent<TraceEntryGui>() != null))
 			{
 				return;
 			}
@@ -117,6 +117,7 @@ namespace UI.Journal
 			for (int i = 0; i < max; i++)
 			{
 				var traceEntryGui = Instantiate(this.subTracePrefab, this.traceEntryContent.transform);
+				traceEntryGui.gameObject.SetActive(false);
 				traceEntryGui.transform.localPosition += new Vector3(0, 5);
 				traceEntryGui.OnSelectedTraceEntryChanged += TraceEntryChanged;
 				traceEntryGuis.Add(traceEntryGui);
