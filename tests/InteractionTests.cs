@@ -104,6 +104,25 @@ namespace Tests
             Assert.Null(Options);
             Run("wait 1.1", "Interact");
             Assert.NotNull(Options);
+
+            Run("Close");
+            Find("Player").position += new Vector3(-10, 0, 0);
+            Run("wait 1.1", "OpenJournal", "UseItem", "wait 3");
+            Assert.DoesNotContain("It is locked", Run("show"));
+        }
+
+        [Fact]
+        public void AfterALoopReloadInteractOpensOneMenu()
+        {
+            StartGame();
+            var loop = TimeloopManager.GetInstance();
+            loop.Set("duration", loop.currentTime + 1);
+            Run("wait 17");
+            Find("Player").position = Find("StorageBox").position + new Vector3(-1.2f, 0.5f, 0);
+            Run("wait 1", "Interact");
+
+            Assert.Single(Object.FindObjectsOfType<OptionsModal>());
+            Assert.Equal(0, Count("Invalid target"));
         }
 
         [Fact]

@@ -44,6 +44,10 @@ namespace InteractionSystem.GUI {
             }
         }
 
+        private void OnDestroy() {
+            GameEvents.Instance.OnOfferInteractions -= HandleInteractionResponse;
+        }
+
         public void SetNearby(List<Interactable> objects, Interactable closest) {
             // The component's own enabled flag is used as the gate that SetEnabled sets.
             if (!enabled) return;

@@ -225,6 +225,8 @@ namespace InteractionSystem.GUI {
         }
 
         public void SetEnabled(bool b) {
+            // A closed menu keeps no actions that the buttons' events could still run.
+            if (!b) RemoveBindings();
             // Input map changes only when the state really changes, so repeated calls do not
             // switch it again.
             if (enabled != b) {
