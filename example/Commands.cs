@@ -61,7 +61,7 @@ namespace Example
             }
             catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
             {
-                return "usage: wait S | show | click <Name> | nav up|down|left|right | submit | <Action> [x [y]] | release <Action> | key <KeyCode> | axis <Name> <value> | where <Name> | quit";
+                return "usage: wait S | show | click <Name> [choice] | nav up|down|left|right | submit | <Action> [x [y]] | release <Action> | key <KeyCode> | axis <Name> <value> | where <Name> | quit";
             }
         }
 
@@ -70,7 +70,7 @@ namespace Example
             switch (words[0])
             {
                 case "click":
-                    return Host.Click(words[1]);
+                    return Host.Click(words[1], words.ElementAtOrDefault(2));
                 case "nav":
                     Navigate(words[1]);
                     return null;

@@ -108,7 +108,8 @@ namespace Example
             input.onActionTriggered += context =>
             {
                 var method = typeof(InputManager).GetMethod(context.action.name == "Move" ? "ReadMovement" : context.action.name);
-                method.Invoke(manager, new object[] { context });
+                try { method.Invoke(manager, new object[] { context }); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
             };
             player.Add<PlayerLocomotion>();
             player.Add<PlayerManager>();

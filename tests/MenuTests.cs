@@ -99,8 +99,8 @@ namespace Tests
             Run("nav up");
             Assert.Contains("ToggleFullscreen = True [focused]", Run("show"));
 
-            Run("click ButtonApply");
-            Assert.Equal(1, Count("Resolution set to 1920x1080, fullscreen True"));
+            Run("click ToggleFullscreen", "click DropdownResolutions 1280x720", "click ButtonApply");
+            Assert.Equal(1, Count("Resolution set to 1280x720, fullscreen False"));
             Assert.StartsWith("screen Intro", Run("show"));
         }
 

@@ -291,14 +291,20 @@ namespace UnityEngine
 
         public static VisualElement FocusedElement(UIDocument document) => document.focused;
 
-        /// <summary>Clicks a button of the shown screen; says why not where it can't.</summary>
-        public static string Click(string name)
+        /// <summary>Clicks a button or a toggle of the shown screen, or picks a dropdown's choice; says why not where it can't.</summary>
+        public static string Click(string name, string choice = null)
         {
-            var button = ShownScreen()?.rootVisualElement.Q<UIElements.Button>(name);
-            if (button == null) return $"no button {name} on the shown screen";
-            if (!button.displayed) return $"{name} is hidden";
-            if (!button.enabledInHierarchy) return $"{name} is disabled";
-            button.Click();
+            var element = ShownScreen()?.rootVisualElement.Q<VisualElement>(name);
+            if (!(element is UIElements.Button || element is Toggle || element is DropdownField)) return $"no button, toggle or dropdown {name} on the shown screen";
+            if (!element.displayed) return $"{name} is hidden";
+            if (!element.enabledInHierarchy) return $"{name} is disabled";
+            if (element is DropdownField dropdown)
+            {
+                if (!dropdown.choices.Contains(choice)) return $"{name} has no choice {choice}; it has {string.Join(", ", dropdown.choices)}";
+                dropdown.value = choice;
+            }
+            else if (element is Toggle toggle) toggle.value = !toggle.value;
+            else ((UIElements.Button)element).Click();
             return null;
         }
 
