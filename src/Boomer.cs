@@ -108,14 +108,14 @@ public class Boomer : MonoBehaviour
 
     private System.Collections.IEnumerator ScaleTo(Vector3 scale)
     {
-        Vector3 startScale = transform.localScale;
+        Vector3 startScale = explosionEffect.transform.localScale;
 
         float timer = 0;
         while (timer < explosionDuration)
         {
             timer += Time.deltaTime;
 
-            transform.localScale = Vector3.Lerp(startScale, scale, timer / explosionDuration);
+            explosionEffect.transform.localScale = Vector3.Lerp(startScale, scale, timer / explosionDuration);
 
             yield return null;
         }

@@ -22,6 +22,11 @@ public class CameraControl : MonoBehaviour
         ZoomBoxProperties.SetNoZoomBoxZoom(offset);
     }
 
+    private void OnDestroy()
+    {
+        ZoomBoxProperties.OnChangedZoomEvent -= ChangeZoom;
+    }
+
     private void ChangeZoom(float newZoom)
     {
         offset = newZoom;

@@ -294,6 +294,8 @@ public class DialogueManager : MonoBehaviour
     {
         HideChoices();
         HideScrollbar();
+        // Cleared before the gap, so a second skip in it cannot continue past this line unseen.
+        canContinueToNextLine = false;
         // Gives the hidden choice UI a frame-scale gap before the new text appears.
         yield return new WaitForSeconds(0.1f);
 
@@ -301,7 +303,6 @@ public class DialogueManager : MonoBehaviour
         dialogueText.text = line;
         // The full string is set at once and then revealed, so rich text tags stay intact.
         dialogueText.maxVisibleCharacters = 0;
-        canContinueToNextLine = false;
 
         bool isAddingRichTextTag = false;
         foreach (char letter in line.ToCharArray())

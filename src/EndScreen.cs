@@ -9,10 +9,9 @@ public class EndScreen : MonoBehaviour
     private void Start()
     {
         // Instantiate a new GameObject as a child of this GameObject
-        Instantiate(prefab, transform);
-        // This disables the prefab asset, not the new child. The instance keeps the active state
-        // the prefab had when it was copied.
-        prefab.gameObject.SetActive(false);
+        GameObject endScreen = Instantiate(prefab, transform);
+        // The new child starts hidden; the prefab asset is left as it is.
+        endScreen.SetActive(false);
     }
 
     private void OnDestroy()

@@ -68,8 +68,8 @@ public class PlayerLocomotion : MonoBehaviour
             inputValue = inputValue - (deadzone.x * inputValue.normalized);
             inputValue *= linearScale;
         }
-        // Apply the limiter (if given input isn't equal to or below zero)
-        if (inputValue.magnitude > deadzone.y)
+        // Apply the limiter, so the remapped length never exceeds 1
+        if (inputValue.magnitude > 1)
             inputValue = inputValue.normalized;
     }
 

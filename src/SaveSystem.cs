@@ -138,9 +138,9 @@ public class SaveSystem : MonoBehaviour
             // Re-reading the written JSON makes the in-memory data match exactly what is on disk.
             saveData = JsonUtility.FromJson<SaveData>(fileContents);
         }
-        catch
+        catch (System.Exception e)
         {
-            Debug.LogError("Save file: " + PATH + " seems to be broken");
+            Debug.LogError("Save file: " + PATH + " could not be written: " + e.Message);
         }
     }
 
@@ -185,7 +185,7 @@ public class SaveSystem : MonoBehaviour
 
     public bool IsNewGame()
     {
-        return saveData != null;
+        return saveData == null;
     }
 
     public void StartNewGame(bool startNew)

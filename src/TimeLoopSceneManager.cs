@@ -128,7 +128,7 @@ public class TimeLoopSceneManager : MonoBehaviour
 
     private IEnumerator SendManualAwakeAfterLoading(List<AsyncOperation> operations)
     {
-        if (operations.Any(op => op.progress < 0.9f))
+        while (operations.Any(op => op.progress < 0.9f))
         {
             yield return null;
         }
@@ -137,6 +137,10 @@ public class TimeLoopSceneManager : MonoBehaviour
             // Activation is switched on for all scenes at once, so none of them appears before the
             // others.
             op.allowSceneActivation = true;
+        }
+        while (operations.Any(op => !op.isDone))
+        {
+            yield return null;
         }
         Debug.Log("Scenes finished loading");
         GameEvents.Instance.ManualAwake();

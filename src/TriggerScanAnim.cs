@@ -26,11 +26,14 @@ public class TriggerScanAnim : MonoBehaviour
     }
 
     void OpenMedicalMachine() {
+        // The sound of an earlier open is stopped and released before it is replaced.
+        eventInstance.stop(STOP_MODE.ALLOWFADEOUT);
+        eventInstance.release();
         eventInstance = RuntimeManager.CreateInstance("event:/World/medicalmachine");
         eventInstance.setParameterByName("isMedicalMachineOn", 1);
         eventInstance.start();
 
-        RuntimeManager.PlayOneShotAttached("event:/World/medicalmachine", gameObject);
+        RuntimeManager.AttachInstanceToGameObject(eventInstance, transform);
     }
 
     void CloseMedicalMachine() {

@@ -44,8 +44,9 @@ namespace Tests
             Run("SkipDialogue", "wait 0.5");
             Assert.Equal("Who... who is there?", Line.text.Trim());
             Assert.True(Line.maxVisibleCharacters >= 20);
+            Run("SkipDialogue", "SkipDialogue", "wait 0.2");
+            Assert.Equal("My heart is racing, I can't think.", Line.text.Trim());
 
-            Next();
             Next();
             Assert.Contains("No... that won't help.", Next());
             Next();

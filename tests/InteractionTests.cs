@@ -45,6 +45,10 @@ namespace Tests
             var background = Options.transform.Find("Background").GetComponent<Image>();
             Assert.Equal("BgLeftTopRightOpen", background.sprite.name);
             Assert.Equal(270f, background.transform.eulerAngles.z, 1);
+
+            var open = new InteractionSystem.Interaction(() => "Push", () => () => { }, () => true, () => true);
+            GameEvents.Instance.OfferInteractions(new System.Collections.Generic.List<InteractionSystem.Interaction> { open, open });
+            Assert.DoesNotContain("Text: Inspect", Run("show"));
         }
 
         [Fact]
@@ -105,9 +109,11 @@ namespace Tests
             Run("wait 1.1", "Interact");
             Assert.NotNull(Options);
 
-            Run("Close");
+            Run("Close", "OpenJournal");
             Find("Player").position += new Vector3(-10, 0, 0);
-            Run("wait 1.1", "OpenJournal", "UseItem", "wait 3");
+            Run("wait 1.1");
+            Assert.True(InteractionSystem.InteractionManager.Instance.InteractionIsBlocked);
+            Run("UseItem", "wait 3");
             Assert.DoesNotContain("It is locked", Run("show"));
         }
 
@@ -150,6 +156,8 @@ namespace Tests
         {
             StandBeside("Door", new Vector3(1.2f, 0, 0));
             var door = Find("Door").gameObject;
+            door.GetComponent<InteractionSystem.ObjectInteraction.DoorInteractable>()
+                .Get<System.Collections.Generic.List<InteractionSystem.ObjectInteraction.InteractionScenario>>("basicScenarios")[0].oneTime = true;
             Run("Interact", "Inspect", "wait 1.5");
             Assert.True(door != null);
 

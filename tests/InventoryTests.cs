@@ -91,12 +91,20 @@ namespace Tests
 
             Run("wait 4");
             Assert.Equal(0f, Window.alpha);
+            Run("CycleItem 1");
             Inventory.OpenInventory(true, true);
             Run("wait 5");
             Assert.Equal(1f, Window.alpha);
             Inventory.CloseInventory();
             Run("wait 0.5");
             Assert.InRange(Window.alpha, 0.01f, 0.99f);
+
+            var wrench = ScriptableObject.CreateInstance<Item>();
+            wrench.name = "New Item";
+            wrench.itemName = "Wrench";
+            wrench.icon = new Sprite();
+            Inventory.Add(wrench);
+            Assert.Equal("Wrench", Text("ItemName"));
         }
 
         [Fact]

@@ -24,6 +24,8 @@ namespace Tests
         public void StartGameLoadsTheGameplayScenesAndStartsNewProgress()
         {
             Commands.Start();
+            var loadedAtManualAwake = false;
+            GameEvents.Instance.OnManualAwake += () => loadedAtManualAwake = SceneManager.GetSceneByName("Inventory").isLoaded;
             Run("click ButtonStart", "click ButtonStartGame", "wait 0.4");
             Assert.False(SceneManager.GetSceneByName("SpaceStationPrototype").isLoaded);
 
@@ -33,6 +35,7 @@ namespace Tests
             Assert.True(SceneManager.GetSceneByName("DialogueSystem").isLoaded);
             Assert.True(SceneManager.GetSceneByName("Inventory").isLoaded);
             Assert.Equal(1, Count("Scenes finished loading"));
+            Assert.True(loadedAtManualAwake);
             Assert.True(ProgressTracker.Instance.HasKnowledge(Knowledge.ALWAYS_TRUE));
             Assert.False(ProgressTracker.Instance.HasKnowledge(Knowledge.MetTheEngineer));
             Assert.DoesNotContain("screen", Run("show"));
@@ -53,6 +56,7 @@ namespace Tests
 
             Commands.Start();
             Assert.DoesNotContain("ButtonContinue (hidden)", Run("show"));
+            Assert.False(SaveSystem.Instance.IsNewGame());
             Run("click ButtonContinue", "wait 1");
 
             Assert.True(ProgressTracker.Instance.HasKnowledge(Knowledge.MetTheEngineer));

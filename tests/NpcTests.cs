@@ -202,6 +202,9 @@ namespace Tests
             Run("wait 1");
             Assert.Equal(Nodestate.SUCCESS, move.Evaluate());
             Assert.Equal(45f, agent.transform.eulerAngles.y, 1);
+
+            waypoint.position = agent.transform.position + new Vector3(0.05f, 0, 0);
+            Assert.Equal(Nodestate.SUCCESS, new CheckWaypointReached(agent.transform, waypoint).Evaluate());
         }
 
         [Fact]

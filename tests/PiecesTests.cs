@@ -24,8 +24,11 @@ namespace Tests
 
             Find("Scanner").gameObject.SendMessage("OpenMedicalMachine");
             Find("Scanner").gameObject.SendMessage("CloseMedicalMachine");
+            Find("Scanner").gameObject.SendMessage("OpenMedicalMachine");
             Assert.Equal(new[] { "[cue] isMedicalMachineOn=1 event:/World/medicalmachine", "[cue] start event:/World/medicalmachine",
-                "[cue] event:/World/medicalmachine on Scanner", "[cue] isMedicalMachineOn=0 event:/World/medicalmachine" },
+                "[cue] event:/World/medicalmachine on Scanner", "[cue] isMedicalMachineOn=0 event:/World/medicalmachine",
+                "[cue] stop event:/World/medicalmachine", "[cue] isMedicalMachineOn=1 event:/World/medicalmachine",
+                "[cue] start event:/World/medicalmachine", "[cue] event:/World/medicalmachine on Scanner" },
                 Host.Log.FindAll(l => l.Contains("medicalmachine")));
         }
 
@@ -54,7 +57,8 @@ namespace Tests
             var end = GameObject.FindGameObjectWithTag("EndSequence");
             var prefab = end.GetComponent<EndScreen>().Get<GameObject>("prefab");
             Assert.Equal("WinCircuits(Clone)", end.transform.GetChild(0).name);
-            Assert.False(prefab.activeSelf);
+            Assert.True(prefab.activeSelf);
+            Assert.False(end.transform.GetChild(0).gameObject.activeSelf);
             Run("OpenJournal");
             Assert.Equal("PlayerJournal", InputMap);
 

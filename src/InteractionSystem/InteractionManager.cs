@@ -109,9 +109,11 @@ namespace InteractionSystem {
         }
 
         /// <summary>
-        /// Takes effect at once, unlike enabling; player must already be assigned.
+        /// Takes effect at once, unlike enabling, and cancels a pending enable; player must already
+        /// be assigned.
         /// </summary>
         public void DisableInteraction() {
+            StopAllCoroutines();
             Debug.Log("Interaction disabled");
             interactionIsBlocked = true;
             override_isBlocked = true;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -89,10 +90,10 @@ namespace InteractionSystem.GUI {
         public void SetOptions(List<Interaction> interactions) {
             RemoveBindings();
 
-            // Expects at least three interactions in the order basic, use, inspect; fewer throws.
+            // Takes the interactions in the order basic, use, inspect; a missing one hides its button.
             var botExist = _bindInteraction(interactions[0], bottom, ref actionBottom);
-            var leftExist = _bindInteraction(interactions[1], left, ref actionLeft);
-            var uppExist = _bindInteraction(interactions[2], top, ref actionTop);
+            var leftExist = _bindInteraction(interactions.ElementAtOrDefault(1), left, ref actionLeft);
+            var uppExist = _bindInteraction(interactions.ElementAtOrDefault(2), top, ref actionTop);
             
             actionRight = () => {
                 SetEnabled(false);
@@ -146,7 +147,7 @@ namespace InteractionSystem.GUI {
         }
 
         private bool _bindInteraction(IInteraction ia, GUI.Option.OptionButton opt, ref Action handleButtonInput) {
-            if (ia.GetIsVisible()) {
+            if (ia != null && ia.GetIsVisible()) {
                 opt.SetText(ia.GetTooltip());
                 handleButtonInput = () => {
                     // An unavailable option shakes and still runs its action; the scenario then

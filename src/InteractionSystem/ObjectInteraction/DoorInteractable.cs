@@ -8,10 +8,11 @@ namespace InteractionSystem.ObjectInteraction
         [SerializeField] private bool isLocked;
         protected override void RespondPositively(InteractionScenario scenario)
         {
-            base.RespondPositively(scenario);
             // Any basic or use scenario opens the door even when locked; an inspect scenario opens
-            // it only when it is not locked.
-            if (basicScenarios.Contains(scenario) || useScenarios.Contains(scenario) || !isLocked)
+            // it only when it is not locked. Checked before the base response removes a one-time one.
+            bool opens = basicScenarios.Contains(scenario) || useScenarios.Contains(scenario) || !isLocked;
+            base.RespondPositively(scenario);
+            if (opens)
             {
                 isLocked = false;
                 Debug.Log("Sorry, this door should be open now, but theres no implementation, hence it disappears");

@@ -79,7 +79,7 @@ namespace InventorySystem.UI
 
 		/// <summary>
 		/// keepOpen persists until CloseInventory, so a later plain open does not start the
-		/// auto-close timer.
+		/// auto-close timer, and a pending one is stopped.
 		/// </summary>
 		public void OpenInventory(bool instantly = false, bool keepOpen = false)
 		{
@@ -90,6 +90,10 @@ namespace InventorySystem.UI
 			if (!keepOpenOnce)
 			{
 				StartAutoClose();
+			}
+			else if (autoCloseTimer != null)
+			{
+				StopCoroutine(autoCloseTimer);
 			}
 
 			// Cancels a running fade so an open during a close fade ends visible.
@@ -190,7 +194,7 @@ namespace InventorySystem.UI
 			{
 				item = InventoryManager.Instance.Items[this.sliderView.CurrentIndex];
 			}
-			this.SetCenterInfo(item?.name ?? "", item?.itemDescription ?? "");
+			this.SetCenterInfo(item?.itemName ?? "", item?.itemDescription ?? "");
 			this.heldItemIcon.UpdateActiveItem(item);
 			Debug.Log($"UPDATEEND INVENTORY {{nItems={InventoryManager.Instance.Items.Count}, index={sliderView.CurrentIndex}}}");
 

@@ -30,9 +30,9 @@ namespace NPCs.ScheduleNodes
                 return state;
             }
 
-            // Only x and z are compared, ignoring height, and the comparison is exact with no
-            // tolerance.
-            if (npc.position.x == waypoint.position.x && npc.position.z == waypoint.position.z)
+            // Only x and z are compared, ignoring height, within 0.1 units, as an agent stops near
+            // its destination rather than exactly on it.
+            if (new Vector2(npc.position.x - waypoint.position.x, npc.position.z - waypoint.position.z).magnitude <= 0.1f)
             {
                 reached = true;
                 state = Nodestate.SUCCESS;
