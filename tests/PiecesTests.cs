@@ -26,9 +26,9 @@ namespace Tests
             Find("Scanner").gameObject.SendMessage("CloseMedicalMachine");
             Find("Scanner").gameObject.SendMessage("OpenMedicalMachine");
             Assert.Equal(new[] { "[cue] isMedicalMachineOn=1 event:/World/medicalmachine", "[cue] start event:/World/medicalmachine",
-                "[cue] event:/World/medicalmachine on Scanner", "[cue] isMedicalMachineOn=0 event:/World/medicalmachine",
+                "[cue] event:/World/medicalmachine attached to Scanner", "[cue] isMedicalMachineOn=0 event:/World/medicalmachine",
                 "[cue] stop event:/World/medicalmachine", "[cue] isMedicalMachineOn=1 event:/World/medicalmachine",
-                "[cue] start event:/World/medicalmachine", "[cue] event:/World/medicalmachine on Scanner" },
+                "[cue] start event:/World/medicalmachine", "[cue] event:/World/medicalmachine attached to Scanner" },
                 Host.Log.FindAll(l => l.Contains("medicalmachine")));
         }
 

@@ -62,7 +62,7 @@ namespace FMODUnity
 
         public static EventInstance CreateInstance(string path) => new EventInstance { path = path };
 
-        public static void AttachInstanceToGameObject(EventInstance instance, Transform transform) => Host.Write($"[cue] {instance.path} on {transform.name}");
+        public static void AttachInstanceToGameObject(EventInstance instance, Transform transform) => Host.Write($"[cue] {instance.path} attached to {transform.name}");
 
         public static Bus GetBus(string path) => new Bus { path = path };
     }
